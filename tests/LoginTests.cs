@@ -71,6 +71,8 @@ public class LoginTests
         await Login(Jane + "Secret1&cbRememberMe=on&cbKeepLoggedIn=on");
         EndSession();
         Assert.Equal("/main.aspx", (await Client.GetAsync(Page)).Headers.Location.OriginalString);
+        cookies.GetCookies(Page)["Password"].Expired = true;
+        Assert.Equal(HttpStatusCode.Redirect, (await Client.GetAsync(Page)).StatusCode);
         EndSession();
         await Login(Jane + "Secret1&cbRememberMe=on");
         Assert.Null(cookies.GetCookies(Page)["KeepMeLoggedIn"]);
